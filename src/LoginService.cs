@@ -22,7 +22,7 @@ namespace Calrotra
 
       public static string BuscaCentral(string imei)
         {                 
-            string CON_CLIREMOTA = "http://www.tracking.example/";
+            string CON_CLIREMOTA = System.Environment.GetEnvironmentVariable("CON_CLIREMOTA") ?? "http://www.tracking.example/";
             string CON_USEWEB = "APP/PegaBase.php";
             var client = new RestClient(CON_CLIREMOTA);
             var request = new RestRequest(CON_USEWEB, Method.POST);
