@@ -22,14 +22,15 @@ namespace Calrotra
 
       public static string BuscaCentral(string imei)
         {                 
-            string CON_CLIREMOTA = System.Environment.GetEnvironmentVariable("CON_CLIREMOTA") ?? "http://www.tracking.example/";
+            string CON_CLIREMOTA = System.Environment.GetEnvironmentVariable("CON_CLIREMOTA") ?? "https://www.tracking.example/";
             string CON_USEWEB = "APP/PegaBase.php";
             var client = new RestClient(CON_CLIREMOTA);
             var request = new RestRequest(CON_USEWEB, Method.POST);
             request.AddParameter("IMEI", imei);
             var response = client.Execute(request);
             var retorno = response.Content;
-            var itens = JsonConvert.DeserializeObject<Sistema>(retorno);
+            Sistema itens = null;
+            try { itens = JsonConvert.DeserializeObject<Sistema>(retorno); } catch (JsonException) { }
             if (itens != null && itens.Status == "1" && !string.IsNullOrEmpty(itens.Base))
             {
                 return itens.Base;

@@ -85,7 +85,7 @@ namespace Calrotra
             CarregaSistema();            
         }
 
-        private void CarregaSistema()
+        private async void CarregaSistema()
         {
             ConnectivityManager cm = (ConnectivityManager)GetSystemService(ConnectivityService);
             NetworkInfo activeNetwork = cm.ActiveNetworkInfo;            
@@ -105,7 +105,7 @@ namespace Calrotra
             {
                 if(!string.IsNullOrEmpty(DeviceId))
                 {
-                    string link = LoginService.BuscaCentral(DeviceId);
+                    string link = await System.Threading.Tasks.Task.Run(() => LoginService.BuscaCentral(DeviceId));
                     if (string.IsNullOrEmpty(link))
                     {
                         button.Text =  "Tentar novamente...";
@@ -126,6 +126,8 @@ namespace Calrotra
                         webView.LoadUrl(link);   
                     }
                 }                
+                else
+                    button.Text = "Não foi possível ler o IMEI deste aparelho.";
             }                        
         }                        
     }

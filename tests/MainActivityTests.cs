@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Net;
@@ -22,7 +23,10 @@ public class MainActivityTests
         var activity = new MainActivity();
         ((TelephonyManager)activity.GetSystemService(Context.TelephonyService)).DeviceId = imei;
         ((ConnectivityManager)activity.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo = online ? new NetworkInfo() : null;
+        Dialog.Latest = null;
         activity.PerformCreate(null);
+        // The lookup runs off the UI thread: wait for its alert or page.
+        SpinWait.SpinUntil(() => Dialog.Latest != null || activity.FindViewById<WebView>(Resource.Id.webView).Url != null, 10000);
         return activity;
     }
 
@@ -59,8 +63,10 @@ public class MainActivityTests
     {
         var activity = Start("111", false);
         ((ConnectivityManager)activity.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo = new NetworkInfo();
+        var webView = activity.FindViewById<WebView>(Resource.Id.webView);
         activity.FindViewById<Button>(Resource.Id.button_send).PerformClick();
-        Assert.Equal(Base, activity.FindViewById<WebView>(Resource.Id.webView).Url);
+        SpinWait.SpinUntil(() => webView.Url != null, 10000);
+        Assert.Equal(Base, webView.Url);
     }
 
     [Fact]
